@@ -1,0 +1,101 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using IDisposable = System.IDisposable;
+
+namespace ElreLia
+{
+	[ComVisible(true)]
+	[ClassInterface(ClassInterfaceType.AutoDual)]
+	public class NcItemEx : IDisposable
+	{
+		private unsafe boost.nq* m_ppNcItem;
+
+		public unsafe NcItemEx(boost.nq* ppNcItem)
+		{
+			boost.nq* pp = (boost.nq*)Module1.@new(8u);
+			if (pp != null)
+			{
+				*(int*)pp = 0;
+				*(int*)((nint)pp + 4) = 0;
+			}
+			m_ppNcItem = pp;
+			Module1.big(pp, ppNcItem);
+		}
+
+		public unsafe NcItemEx()
+		{
+			boost.nq* pp = (boost.nq*)Module1.@new(8u);
+			if (pp != null)
+			{
+				*(int*)pp = 0;
+				*(int*)((nint)pp + 4) = 0;
+			}
+			m_ppNcItem = pp;
+			NcItem* ptr = (NcItem*)Module1.@new(40u);
+			NcItem* pNcItem = null;
+			if (ptr != null)
+			{
+				try
+				{
+					pNcItem = Module1.bhh(ptr);
+				}
+				catch
+				{
+					// Frees the 40-byte block if construction throws, because it has not yet been
+					// handed to m_ppNcItem.
+					Module1.delete(ptr, 40u);
+					throw;
+				}
+			}
+			Module1.bii(m_ppNcItem, pNcItem);
+		}
+
+		private void _DestructorCore()
+		{
+			CleanUp_cpp();
+		}
+
+		private unsafe void CleanUp_cpp()
+		{
+			boost.nq* ppNcItem = m_ppNcItem;
+			if (ppNcItem != null)
+			{
+				boost.nq* ptr = ppNcItem;
+				uint countPtr = (uint)(*(int*)((nint)ptr + 4));
+				if (countPtr != 0)
+				{
+					Module1.ash(countPtr);
+				}
+				Module1.delete(ptr, 8u);
+			}
+		}
+
+		public unsafe Point2DEx GetCurrentCutPt()
+		{
+			// The cut point lies 16 bytes into the NcItem. The offsets assume 4-byte pointers, as
+			// the int reads show.
+			Point2D* ptr = (Point2D*)(*(int*)m_ppNcItem + 16);
+			return new Point2DEx(Module1.bwy((DoublePair*)ptr), Module1.bwz((DoublePair*)ptr));
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				// Both values of disposing end in CleanUp_cpp. True only goes through
+				// _DestructorCore first.
+				_DestructorCore();
+				return;
+			}
+			CleanUp_cpp();
+		}
+
+		public void Dispose()
+		{
+			Dispose(disposing: true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}

@@ -1,0 +1,112 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using IDisposable = System.IDisposable;
+
+namespace ElreLia
+{
+	[ComVisible(true)]
+	[ClassInterface(ClassInterfaceType.AutoDual)]
+	public class Polygon2DEx : IDisposable
+	{
+		private unsafe boost.ky* m_ppPolygon2D;
+
+		public unsafe Polygon2DEx(boost.ky* ppPolygon2D)
+		{
+			// The holder is two 4-byte words, both zeroed so that a holder never filled still
+			// reads as empty in CleanUp_cpp.
+			boost.ky* pp = (boost.ky*)Module1.@new(8u);
+			if (pp != null)
+			{
+				*(int*)pp = 0;
+				*(int*)((nint)pp + 4) = 0;
+			}
+			m_ppPolygon2D = pp;
+			Module1.bnf(pp, ppPolygon2D);
+		}
+
+		public unsafe Polygon2DEx()
+		{
+			boost.ky* pp = (boost.ky*)Module1.@new(8u);
+			if (pp != null)
+			{
+				*(int*)pp = 0;
+				*(int*)((nint)pp + 4) = 0;
+			}
+			m_ppPolygon2D = pp;
+			Polygon2D* ptr = (Polygon2D*)Module1.@new(24u);
+			Polygon2D* pPolygon2D = null;
+			if (ptr != null)
+			{
+				try
+				{
+					pPolygon2D = Module1.cbm(ptr);
+				}
+				catch
+				{
+					// Frees the 24-byte block if construction throws, because it has not yet been
+					// handed to m_ppPolygon2D.
+					Module1.delete(ptr, 24u);
+					throw;
+				}
+			}
+			Module1.bnh(m_ppPolygon2D, pPolygon2D);
+		}
+
+		private void DestructorCore()
+		{
+			CleanUp_cpp();
+		}
+
+		private unsafe void CleanUp_cpp()
+		{
+			boost.ky* ppPolygon2D = m_ppPolygon2D;
+			if (ppPolygon2D != null)
+			{
+				boost.ky* ptr = ppPolygon2D;
+				// A nonzero second word means a reference is held and must go through ash. The
+				// holder itself is always freed.
+				uint countPtr = (uint)(*(int*)((nint)ptr + 4));
+				if (countPtr != 0)
+				{
+					Module1.ash(countPtr);
+				}
+				Module1.delete(ptr, 8u);
+			}
+		}
+
+		public unsafe int GetPtCount()
+		{
+			return (int)Module1.cbk(*(int*)m_ppPolygon2D + 4);
+		}
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool IsCCW()
+		{
+			byte b = (byte)((Module1.cbq(*(int*)m_ppPolygon2D) != 0) ? 1u : 0u);
+			return b != 0;
+		}
+
+		public unsafe void AdjustToCCW()
+		{
+			Module1.cbr(*(int*)m_ppPolygon2D);
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				DestructorCore();
+				return;
+			}
+			CleanUp_cpp();
+		}
+
+		public void Dispose()
+		{
+			Dispose(disposing: true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}
