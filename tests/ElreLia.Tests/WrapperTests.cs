@@ -253,6 +253,8 @@ namespace ElreLia.Tests
             using (var empty = new Polygon2DEx())
             {
                 Assert.Equal(0, empty.GetPtCount());
+                // No area is not counter-clockwise.
+                Assert.False(empty.IsCCW());
             }
             Polygon2D* pPolygon = NewPolygon(0, 0, 0, 1, 1, 1, 1, 0);
             boost.ky holder;
