@@ -68,6 +68,7 @@ namespace ElreLia
 					Module1.ash(countPtr);
 				}
 				Module1.delete(ptr, 8u);
+				m_ppNcItem = null;
 			}
 		}
 

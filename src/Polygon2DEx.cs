@@ -72,6 +72,7 @@ namespace ElreLia
 					Module1.ash(countPtr);
 				}
 				Module1.delete(ptr, 8u);
+				m_ppPolygon2D = null;
 			}
 		}
 

@@ -36,6 +36,19 @@ namespace ElreLia.Tests
             return pPolygon;
         }
 
+        /// <summary>
+        /// Disposes once more, then asks for two holders: a holder given back twice comes out twice.
+        /// </summary>
+        private static void AssertSecondDisposeFreesNothing(IDisposable wrapper)
+        {
+            wrapper.Dispose();
+            void* pFirst = Module1.@new(8u);
+            void* pSecond = Module1.@new(8u);
+            Assert.True(pFirst != pSecond);
+            Module1.delete(pFirst, 8u);
+            Module1.delete(pSecond, 8u);
+        }
+
         [Fact]
         public void Vector_MeasuresTurnsScalesAndNormalises()
         {
@@ -210,12 +223,14 @@ namespace ElreLia.Tests
         [Fact]
         public void NcItem_GivesItsCurrentCutPoint()
         {
-            using (var empty = new NcItemEx())
+            var empty = new NcItemEx();
+            using (empty)
             using (var origin = empty.GetCurrentCutPt())
             {
                 Assert.Equal(0, origin.X());
                 Assert.Equal(0, origin.Y());
             }
+            AssertSecondDisposeFreesNothing(empty);
             NcItem* pItem = Module1.bhh((NcItem*)Module1.@new(40u));
             Module1.bxd(&pItem->m_ptCurrentCut, 5, 6);
             boost.nq holder;
@@ -229,10 +244,12 @@ namespace ElreLia.Tests
         [Fact]
         public void NcItemList_CountsItsItemsAndClears()
         {
-            using (var empty = new NcItemListEx())
+            var empty = new NcItemListEx();
+            using (empty)
             {
                 Assert.Equal(0, empty.Count());
             }
+            AssertSecondDisposeFreesNothing(empty);
             NcItemList* pList = Module1.biz((NcItemList*)Module1.@new(12u));
             int iItems = NewVector((int*)pList, 3, 8u);
             for (int i = 0; i < 3; i++)
@@ -250,12 +267,14 @@ namespace ElreLia.Tests
         [Fact]
         public void Polygon_AdjustsClockwisePointsToCounterClockwise()
         {
-            using (var empty = new Polygon2DEx())
+            var empty = new Polygon2DEx();
+            using (empty)
             {
                 Assert.Equal(0, empty.GetPtCount());
                 // No area is not counter-clockwise.
                 Assert.False(empty.IsCCW());
             }
+            AssertSecondDisposeFreesNothing(empty);
             Polygon2D* pPolygon = NewPolygon(0, 0, 0, 1, 1, 1, 1, 0);
             boost.ky holder;
             Module1.bnh(&holder, pPolygon);
