@@ -716,11 +716,9 @@ namespace ElreLia
             unsafe
             {
                 Rect2D* pRect2D = *(Rect2D**)m_ppRect2D;
-                Rect2D* ms_pRect2D = *(Rect2D**)m_ppRect2D;
                 // Width is XMax minus XMin; for example, XMin 2 and XMax 10 give 8. Nothing clamps
                 // the result, so an XMax below XMin gives a negative width.
-                double GetWidth = Module1.bxi(ms_pRect2D) - Module1.bxg(pRect2D);
-                return GetWidth;
+                return Module1.bxi(pRect2D) - Module1.bxg(pRect2D);
             }
         }
 
@@ -729,11 +727,9 @@ namespace ElreLia
             unsafe
             {
                 Rect2D* pRect2D = *(Rect2D**)m_ppRect2D;
-                Rect2D* ms_pRect2D = *(Rect2D**)m_ppRect2D;
                 // Height is YMax minus YMin; for example, YMin -3 and YMax 7 give 10. It is
                 // negative when YMax lies below YMin.
-                double GetHeight = Module1.bxm(ms_pRect2D) - Module1.bxk(pRect2D);
-                return GetHeight;
+                return Module1.bxm(pRect2D) - Module1.bxk(pRect2D);
             }
         }
 
@@ -864,8 +860,7 @@ namespace ElreLia
                 // The centre is read as two doubles into a new Point2DEx with its own native
                 // point. Moving the returned point does not move the arc, and the caller must
                 // dispose it.
-                Point2DEx pointArcCenterEx = new Point2DEx(Module1.bwy((DoublePair*)pointArcCenter), Module1.bwz((DoublePair*)pointArcCenter));
-                return pointArcCenterEx;
+                return new Point2DEx(Module1.bwy((DoublePair*)pointArcCenter), Module1.bwz((DoublePair*)pointArcCenter));
             }
         }
 
@@ -925,8 +920,7 @@ namespace ElreLia
             unsafe
             {
                 Arc2D* pArc = *(Arc2D**)m_ppArcItem;
-                double GetSweepAngle = Module1.bxx(pArc);
-                return GetSweepAngle;
+                return Module1.bxx(pArc);
             }
         }
 
@@ -1046,8 +1040,7 @@ namespace ElreLia
             {
                 LineArc2DList* geomItemList = *(LineArc2DList**)m_ppGeomItemList;
                 // The count from byf is narrowed to int for COM and .NET callers.
-                int Count = (int)Module1.byf(geomItemList);
-                return Count;
+                return (int)Module1.byf(geomItemList);
             }
         }
 

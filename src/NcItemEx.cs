@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using IDisposable = System.IDisposable;
 
 namespace ElreLia
 {

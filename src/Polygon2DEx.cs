@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using IDisposable = System.IDisposable;
 
 namespace ElreLia
 {
@@ -84,8 +83,7 @@ namespace ElreLia
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool IsCCW()
 		{
-			byte b = (byte)((Module1.cbq(*(int*)m_ppPolygon2D) != 0) ? 1u : 0u);
-			return b != 0;
+			return Module1.cbq(*(int*)m_ppPolygon2D) != 0;
 		}
 
 		public unsafe void AdjustToCCW()
