@@ -128,10 +128,10 @@ namespace ElreLia
                 {
                     // The second word is read as unsigned, and zero means there is no control
                     // block to hand to ash.
-                    uint baData = (uint)*((int*)ppVect + 1);
-                    if (baData != 0u)
+                    uint countPtr = (uint)*((int*)ppVect + 1);
+                    if (countPtr != 0u)
                     {
-                        Module1.ash(baData);
+                        Module1.ash(countPtr);
                     }
                     // The holder's own 8 bytes are freed whether or not a control word was
                     // present. The native object itself is never deleted here; it is only reached
@@ -333,10 +333,10 @@ namespace ElreLia
                 boost.bh* ppPt = m_ppPt;
                 if (ppPt != null)
                 {
-                    uint baData = (uint)*((int*)ppPt + 1);
-                    if (baData != 0u)
+                    uint countPtr = (uint)*((int*)ppPt + 1);
+                    if (countPtr != 0u)
                     {
-                        Module1.ash(baData);
+                        Module1.ash(countPtr);
                     }
                     Module1.delete((void*)ppPt, 8u);
                     m_ppPt = null;
@@ -455,10 +455,10 @@ namespace ElreLia
                 boost.bi* ppMat = m_ppMat;
                 if (ppMat != null)
                 {
-                    uint baData = (uint)*((int*)ppMat + 1);
-                    if (baData != 0u)
+                    uint countPtr = (uint)*((int*)ppMat + 1);
+                    if (countPtr != 0u)
                     {
-                        Module1.ash(baData);
+                        Module1.ash(countPtr);
                     }
                     Module1.delete((void*)ppMat, 8u);
                     m_ppMat = null;
@@ -506,18 +506,18 @@ namespace ElreLia
                 m_ppRect2D = NewHolder();
                 // The 32 must match the delete in the catch. All three allocating constructors use
                 // the same size.
-                Rect2D* ms_rect2D = (Rect2D*)Module1.@new(32u);
+                Rect2D* newRect2D = (Rect2D*)Module1.@new(32u);
                 Rect2D* pNew = null;
                 try
                 {
-                    if (ms_rect2D != null)
+                    if (newRect2D != null)
                     {
-                        pNew = Module1.bxz(ms_rect2D, rect2D);
+                        pNew = Module1.bxz(newRect2D, rect2D);
                     }
                 }
                 catch
                 {
-                    Module1.delete((void*)ms_rect2D, 32u);
+                    Module1.delete((void*)newRect2D, 32u);
                     throw;
                 }
                 Module1.bob(m_ppRect2D, pNew);
@@ -544,18 +544,18 @@ namespace ElreLia
             unsafe
             {
                 m_ppRect2D = NewHolder();
-                Rect2D* ms_rect2D = (Rect2D*)Module1.@new(32u);
+                Rect2D* newRect2D = (Rect2D*)Module1.@new(32u);
                 Rect2D* pNew = null;
                 try
                 {
-                    if (ms_rect2D != null)
+                    if (newRect2D != null)
                     {
-                        pNew = Module1.bxz(ms_rect2D, dXMin, dXMax, dYMin, dYMax);
+                        pNew = Module1.bxz(newRect2D, dXMin, dXMax, dYMin, dYMax);
                     }
                 }
                 catch
                 {
-                    Module1.delete((void*)ms_rect2D, 32u);
+                    Module1.delete((void*)newRect2D, 32u);
                     throw;
                 }
                 Module1.bob(m_ppRect2D, pNew);
@@ -567,18 +567,18 @@ namespace ElreLia
             unsafe
             {
                 m_ppRect2D = NewHolder();
-                Rect2D* ms_rect2D = (Rect2D*)Module1.@new(32u);
+                Rect2D* newRect2D = (Rect2D*)Module1.@new(32u);
                 Rect2D* pNew = null;
                 try
                 {
-                    if (ms_rect2D != null)
+                    if (newRect2D != null)
                     {
-                        pNew = Module1.bxz(ms_rect2D);
+                        pNew = Module1.bxz(newRect2D);
                     }
                 }
                 catch
                 {
-                    Module1.delete((void*)ms_rect2D, 32u);
+                    Module1.delete((void*)newRect2D, 32u);
                     throw;
                 }
                 Module1.bob(m_ppRect2D, pNew);
@@ -629,10 +629,10 @@ namespace ElreLia
                 boost.bj* ppRect2D = m_ppRect2D;
                 if (ppRect2D != null)
                 {
-                    uint baData = (uint)*((int*)ppRect2D + 1);
-                    if (baData != 0u)
+                    uint countPtr = (uint)*((int*)ppRect2D + 1);
+                    if (countPtr != 0u)
                     {
-                        Module1.ash(baData);
+                        Module1.ash(countPtr);
                     }
                     Module1.delete((void*)ppRect2D, 8u);
                     m_ppRect2D = null;
@@ -827,10 +827,10 @@ namespace ElreLia
                 boost.bk* ppArcItem = m_ppArcItem;
                 if (ppArcItem != null)
                 {
-                    uint baData = (uint)*((int*)ppArcItem + 1);
-                    if (baData != 0u)
+                    uint countPtr = (uint)*((int*)ppArcItem + 1);
+                    if (countPtr != 0u)
                     {
-                        Module1.ash(baData);
+                        Module1.ash(countPtr);
                     }
                     Module1.delete((void*)ppArcItem, 8u);
                     m_ppArcItem = null;
@@ -963,18 +963,18 @@ namespace ElreLia
             {
                 m_ppGeomItemList = NewHolder();
                 // The 12 must match the delete in the catch.
-                LineArc2DList* LineArc2DListt = (LineArc2DList*)Module1.@new(12u);
+                LineArc2DList* lineArc2DList = (LineArc2DList*)Module1.@new(12u);
                 LineArc2DList* pNew = null;
                 try
                 {
-                    if (LineArc2DListt != null)
+                    if (lineArc2DList != null)
                     {
-                        pNew = Module1.byy(LineArc2DListt);
+                        pNew = Module1.byy(lineArc2DList);
                     }
                 }
                 catch
                 {
-                    Module1.delete((void*)LineArc2DListt, 12u);
+                    Module1.delete((void*)lineArc2DList, 12u);
                     throw;
                 }
                 Module1.axy(m_ppGeomItemList, pNew);
@@ -1020,10 +1020,10 @@ namespace ElreLia
                 boost.ka* ppGeomItemList = m_ppGeomItemList;
                 if (ppGeomItemList != null)
                 {
-                    uint baData = (uint)*((int*)ppGeomItemList + 1);
-                    if (baData != 0u)
+                    uint countPtr = (uint)*((int*)ppGeomItemList + 1);
+                    if (countPtr != 0u)
                     {
-                        Module1.ash(baData);
+                        Module1.ash(countPtr);
                     }
                     Module1.delete((void*)ppGeomItemList, 8u);
                     m_ppGeomItemList = null;
@@ -1145,10 +1145,10 @@ namespace ElreLia
                 boost.kb* ppLineItem = m_ppLineItem;
                 if (ppLineItem != null)
                 {
-                    uint baData = (uint)*((int*)ppLineItem + 1);
-                    if (baData != 0u)
+                    uint countPtr = (uint)*((int*)ppLineItem + 1);
+                    if (countPtr != 0u)
                     {
-                        Module1.ash(baData);
+                        Module1.ash(countPtr);
                     }
                     Module1.delete((void*)ppLineItem, 8u);
                     m_ppLineItem = null;
