@@ -50,23 +50,22 @@ namespace ElreLia
 			Module1.bii(m_ppNcItem, pNcItem);
 		}
 
-		private void _DestructorCore()
+		private void Destroy()
 		{
-			CleanUp_cpp();
+			ReleaseHolder();
 		}
 
-		private unsafe void CleanUp_cpp()
+		private unsafe void ReleaseHolder()
 		{
 			boost.nq* ppNcItem = m_ppNcItem;
 			if (ppNcItem != null)
 			{
-				boost.nq* ptr = ppNcItem;
-				uint countPtr = (uint)(*(int*)((nint)ptr + 4));
+				uint countPtr = (uint)(*(int*)((nint)ppNcItem + 4));
 				if (countPtr != 0)
 				{
 					Module1.ash(countPtr);
 				}
-				Module1.delete(ptr, 8u);
+				Module1.delete(ppNcItem, 8u);
 				m_ppNcItem = null;
 			}
 		}
@@ -84,12 +83,12 @@ namespace ElreLia
 		{
 			if (disposing)
 			{
-				// Both values of disposing end in CleanUp_cpp. True only goes through
-				// _DestructorCore first.
-				_DestructorCore();
+				// Both values of disposing end in ReleaseHolder. True only goes through
+				// Destroy first.
+				Destroy();
 				return;
 			}
-			CleanUp_cpp();
+			ReleaseHolder();
 		}
 
 		public void Dispose()

@@ -50,23 +50,22 @@ namespace ElreLia
 			Module1.bko(m_ppNcItemList, pNcItemList);
 		}
 
-		private void DestructorCore()
+		private void Destroy()
 		{
-			CleanUp_cpp();
+			ReleaseHolder();
 		}
 
-		private unsafe void CleanUp_cpp()
+		private unsafe void ReleaseHolder()
 		{
 			boost.nr* ppNcItemList = m_ppNcItemList;
 			if (ppNcItemList != null)
 			{
-				boost.nr* ptr = ppNcItemList;
-				uint countPtr = (uint)(*(int*)((nint)ptr + 4));
+				uint countPtr = (uint)(*(int*)((nint)ppNcItemList + 4));
 				if (countPtr != 0)
 				{
 					Module1.ash(countPtr);
 				}
-				Module1.delete(ptr, 8u);
+				Module1.delete(ppNcItemList, 8u);
 				m_ppNcItemList = null;
 			}
 		}
@@ -93,10 +92,10 @@ namespace ElreLia
 		{
 			if (disposing)
 			{
-				DestructorCore();
+				Destroy();
 				return;
 			}
-			CleanUp_cpp();
+			ReleaseHolder();
 		}
 
 		public void Dispose()

@@ -13,7 +13,7 @@ namespace ElreLia
 		public unsafe Polygon2DEx(boost.ky* ppPolygon2D)
 		{
 			// The holder is two 4-byte words, both zeroed so that a holder never filled still
-			// reads as empty in CleanUp_cpp.
+			// reads as empty in ReleaseHolder.
 			boost.ky* pp = (boost.ky*)Module1.@new(8u);
 			if (pp != null)
 			{
@@ -52,25 +52,24 @@ namespace ElreLia
 			Module1.bnh(m_ppPolygon2D, pPolygon2D);
 		}
 
-		private void DestructorCore()
+		private void Destroy()
 		{
-			CleanUp_cpp();
+			ReleaseHolder();
 		}
 
-		private unsafe void CleanUp_cpp()
+		private unsafe void ReleaseHolder()
 		{
 			boost.ky* ppPolygon2D = m_ppPolygon2D;
 			if (ppPolygon2D != null)
 			{
-				boost.ky* ptr = ppPolygon2D;
 				// A nonzero second word means a reference is held and must go through ash. The
 				// holder itself is always freed.
-				uint countPtr = (uint)(*(int*)((nint)ptr + 4));
+				uint countPtr = (uint)(*(int*)((nint)ppPolygon2D + 4));
 				if (countPtr != 0)
 				{
 					Module1.ash(countPtr);
 				}
-				Module1.delete(ptr, 8u);
+				Module1.delete(ppPolygon2D, 8u);
 				m_ppPolygon2D = null;
 			}
 		}
@@ -96,10 +95,10 @@ namespace ElreLia
 		{
 			if (disposing)
 			{
-				DestructorCore();
+				Destroy();
 				return;
 			}
-			CleanUp_cpp();
+			ReleaseHolder();
 		}
 
 		public void Dispose()
